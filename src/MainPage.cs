@@ -1,0 +1,9 @@
+using System.Windows.Controls;
+
+namespace WPFSynPage
+{
+	// The page that the start hosts in Globals.gHwndSource.
+	internal class MainPage : Page
+	{
+	}
+}
