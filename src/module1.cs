@@ -833,9 +833,9 @@ internal partial class Module1
 		// actually available.
 		if (AcquireLock() == flag)
 		{
-			// 128 bytes hold 32 four-byte entries, which matches the capacity of 32 stored in cp.
+			// 32 pointer-sized entries, which matches the capacity of 32 stored in cp.
 			// Both numbers must change together.
-			IntPtr intPtr = Marshal.AllocHGlobal(128);
+			IntPtr intPtr = Marshal.AllocHGlobal(32 * sizeof(void*));
 			// The begin pointer is kept encoded, and the end pointer starts equal to it, so the
 			// list starts empty.
 			cq = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
@@ -854,9 +854,9 @@ internal partial class Module1
 		// callers cannot tell the two cases apart.
 		if (AcquireLock() == flag)
 		{
-			// This uses the same 128-byte, 32-entry layout as _initatexit_m, but for the
+			// This uses the same 32-entry layout as _initatexit_m, but for the
 			// app-domain exit list.
-			IntPtr intPtr = Marshal.AllocHGlobal(128);
+			IntPtr intPtr = Marshal.AllocHGlobal(32 * sizeof(void*));
 			__onexitbegin_app_domain = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
 			__onexitend_app_domain = __onexitbegin_app_domain;
 			__exit_list_size_app_domain = 32u;
