@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using Xunit;
 
@@ -18,5 +19,50 @@ public unsafe class DeviceTests
 		IntPtr* device = (IntPtr*)Module1.@new(8);
 		*device = (IntPtr)vtable;
 		return (IUnknown*)device;
+	}
+
+	[Fact]
+	public void EventSinkCountsReferencesAndTheLastReleaseDestroysTheDevice()
+	{
+		byte* device = (byte*)Module1.@new(24);
+		*(int*)(device + 4) = (int)FakeDevice();
+		*(int*)(device + 20) = 0;
+		SynDevice* events = (SynDevice*)(device + 8);
+		Assert.Equal(0, Module1.SynDeviceHandleNotification(events, 5));
+		Assert.Equal(0, Module1.SynDeviceHandleData(events, 1, 0, null));
+		Assert.Equal(0, Module1.HandleNotification(null, 5));
+		Assert.Equal(1u, Module1.SynDeviceAddRef(events));
+		Assert.Equal(2u, Module1.SynDeviceAddRef(events));
+		int releases = Releases;
+		Assert.Equal(1u, Module1.SynDeviceRelease(events));
+		Assert.Equal(releases, Releases);
+		Module1.SynDeviceRelease(events);
+		Assert.Equal(releases + 1, Releases);
+		// The object went back to the heap, which gives it out again.
+		Assert.Equal((IntPtr)device, (IntPtr)Module1.@new(24));
+	}
+
+	[Fact]
+	public void DeviceInterfaceIsTheHeldOneElseTheEmbeddedOne()
+	{
+		byte* device = stackalloc byte[24];
+		*(int*)(device + 4) = 0;
+		Assert.Equal((IntPtr)(device + 16), (IntPtr)Module1.SynDeviceGetInterface((SynDevice*)device));
+		*(int*)(device + 4) = 0x5000;
+		Assert.Equal((IntPtr)0x5000, (IntPtr)Module1.SynDeviceGetInterface((SynDevice*)device));
+	}
+
+	[Fact]
+	public void EveryDummyCallFailsButAddRefAndRelease()
+	{
+		foreach (MethodInfo method in typeof(Module1).GetMethods(BindingFlags.Static | BindingFlags.NonPublic))
+		{
+			if (method.Name.StartsWith("DummyDevice") || method.Name.StartsWith("DummyPacket"))
+			{
+				object[] arguments = Array.ConvertAll(method.GetParameters(), p => p.ParameterType.IsPointer ? null : Activator.CreateInstance(p.ParameterType));
+				object expected = method.Name.EndsWith("AddRef") || method.Name.EndsWith("Release") ? (object)1u : -2147418113;
+				Assert.Equal(expected, method.Invoke(null, arguments));
+			}
+		}
 	}
 }
