@@ -1134,10 +1134,10 @@ internal partial class Module1
 
 	internal static unsafe uint SynDeviceRelease(SynDevice* t)
 	{
-		// The counter pointer is reused for the decrement, and its value is read again at the end,
-		// after a possible delete.
+		// The count is decremented atomically, and the value the decrement gave is returned,
+		// since the object may be deleted by then.
 		SynDevice* ptr = (SynDevice*)((byte*)t + 12);
-		int num = (*(int*)ptr = InterlockedDecrement((int*)ptr));
+		int num = InterlockedDecrement((int*)ptr);
 		if (num == 0)
 		{
 			// The full object starts 8 bytes before this interface pointer. mm runs first, then
@@ -1149,7 +1149,7 @@ internal partial class Module1
 				delete(ptr2);
 			}
 		}
-		return (uint)(*(int*)ptr);
+		return (uint)num;
 	}
 
 	internal static unsafe ISynDevice* SynDeviceGetInterface(SynDevice* t)

@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Threading.Tasks;
 using Xunit;
 
 public unsafe class DeviceTests
@@ -36,10 +37,18 @@ public unsafe class DeviceTests
 		int releases = Releases;
 		Assert.Equal(1u, Module1.SynDeviceRelease(events));
 		Assert.Equal(releases, Releases);
-		Module1.SynDeviceRelease(events);
+		Assert.Equal(0u, Module1.SynDeviceRelease(events));
 		Assert.Equal(releases + 1, Releases);
 		// The object went back to the heap, which gives it out again.
 		Assert.Equal((IntPtr)device, (IntPtr)Module1.@new(24));
+		// Two threads that take and give back references leave the count as it was.
+		*(int*)(device + 4) = 0;
+		*(int*)(device + 20) = 1 << 24;
+		Action pairs = () => { for (int i = 0; i < 1000000; i++) { Module1.SynDeviceAddRef(events); Module1.SynDeviceRelease(events); } };
+		Task other = Task.Run(pairs);
+		pairs();
+		other.Wait();
+		Assert.Equal(1 << 24, *(int*)(device + 20));
 	}
 
 	[Fact]
