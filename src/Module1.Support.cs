@@ -22,16 +22,16 @@ internal partial class Module1
 
 	internal static __enative_startup_state __native_startup_state;
 
-	// cf: the per-process start-up is done; ch: the native start-up is done; cl: this module did
-	// the native start-up, so CleanupDefaultDomain runs _cexit.
+	// Whether the per-process start-up is done, whether the native start-up is done, and whether this
+	// module did the native start-up, so that CleanupDefaultDomain runs _cexit.
 	[FixedAddressValueType]
-	internal static bool cf;
+	internal static bool perProcessInitialized;
 
 	[FixedAddressValueType]
-	internal static bool ch;
+	internal static bool nativeInitialized;
 
 	[FixedAddressValueType]
-	internal static bool cl;
+	internal static bool didNativeStartup;
 
 	// The users of the module: Initialize raises it, Cleanup and OnDomainUnload lower it.
 	[FixedAddressValueType]
@@ -39,13 +39,13 @@ internal partial class Module1
 
 	// The process exit list: its capacity, and its begin and end pointers, both kept encoded.
 	[FixedAddressValueType]
-	internal static uint cp;
+	internal static uint __exit_list_size;
 
 	[FixedAddressValueType]
-	internal static unsafe void* cq;
+	internal static unsafe void* __onexitbegin_m;
 
 	[FixedAddressValueType]
-	internal static unsafe void* cr;
+	internal static unsafe void* __onexitend_m;
 
 	// The module's initialisers: the native path sets up the process exit list, the per-process
 	// path registers the exit-time destructors of the static objects.
@@ -60,21 +60,21 @@ internal partial class Module1
 	[FixedAddressValueType]
 	internal static ATL.CRegKey staticRegKey;
 
-	internal static bool it()
+	internal static bool HasPerProcessInitializers()
 	{
 		return perProcessInitializers.Length != 0;
 	}
 
-	internal static bool iu()
+	internal static bool HasNativeInitializers()
 	{
 		return nativeInitializers.Length != 0;
 	}
 
-	internal static void iw()
+	internal static void InitializeNativeAndPerProcess()
 	{
 		if (NeedsInitialization())
 		{
-			if (iu() && !ch && __native_startup_state == __enative_startup_state.__uninitialized)
+			if (HasNativeInitializers() && !nativeInitialized && __native_startup_state == __enative_startup_state.__uninitialized)
 			{
 				__native_startup_state = __enative_startup_state.__initializing;
 				foreach (Func<int> initializer in nativeInitializers)
@@ -82,21 +82,21 @@ internal partial class Module1
 					initializer();
 				}
 				__native_startup_state = __enative_startup_state.__initialized;
-				ch = true;
-				cl = true;
+				nativeInitialized = true;
+				didNativeStartup = true;
 			}
-			if (it() && !cf)
+			if (HasPerProcessInitializers() && !perProcessInitialized)
 			{
 				foreach (Action initializer in perProcessInitializers)
 				{
 					initializer();
 				}
-				cf = true;
+				perProcessInitialized = true;
 			}
 		}
 	}
 
-	internal static unsafe void jk(b.LanguageSupport* t)
+	internal static unsafe void RunInitializationStages(b.LanguageSupport* t)
 	{
 		InitializeDefaultDomain(t);
 		SetHandleTarget((d*)t, "The C++ module failed to load during appdomain initialization.\n");
@@ -113,7 +113,7 @@ internal partial class Module1
 		isInitialized = true;
 	}
 
-	internal static unsafe void jn()
+	internal static unsafe void UninitializeDefaultDomain()
 	{
 		CleanupDefaultDomain(null);
 	}
@@ -142,20 +142,20 @@ internal partial class Module1
 		{
 			try
 			{
-				if (cq != null)
+				if (__onexitbegin_m != null)
 				{
-					void** begin = (void**)_decode_pointer(cq);
-					void** end = (void**)_decode_pointer(cr);
-					if ((uint)(end - begin) == cp)
+					void** begin = (void**)_decode_pointer(__onexitbegin_m);
+					void** end = (void**)_decode_pointer(__onexitend_m);
+					if ((uint)(end - begin) == __exit_list_size)
 					{
 						// A full list doubles; the entries keep their order.
-						begin = (void**)Marshal.ReAllocHGlobal((IntPtr)begin, (IntPtr)(cp * 2 * sizeof(void*))).ToPointer();
-						end = begin + cp;
-						cq = _encode_pointer(begin);
-						cp *= 2;
+						begin = (void**)Marshal.ReAllocHGlobal((IntPtr)begin, (IntPtr)(__exit_list_size * 2 * sizeof(void*))).ToPointer();
+						end = begin + __exit_list_size;
+						__onexitbegin_m = _encode_pointer(begin);
+						__exit_list_size *= 2;
 					}
 					*end = _encode_pointer(func);
-					cr = _encode_pointer(end + 1);
+					__onexitend_m = _encode_pointer(end + 1);
 					result = 0;
 				}
 			}
@@ -173,7 +173,7 @@ internal partial class Module1
 
 	internal static unsafe void _exit_callback()
 	{
-		RunExitList(ref cq, ref cr, ref cp);
+		RunExitList(ref __onexitbegin_m, ref __onexitend_m, ref __exit_list_size);
 	}
 
 	internal static unsafe void _app_exit_callback()
@@ -200,7 +200,7 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe void mm(SynDevice* t)
+	internal static unsafe void DestroySynDevice(SynDevice* t)
 	{
 		// The held device at offset 4, if any, is given back through IUnknown's Release, the
 		// third slot of its vtable.
@@ -216,7 +216,7 @@ internal partial class Module1
 	{
 		fixed (SynDevice* device = &staticSynDevice)
 		{
-			mm(device);
+			DestroySynDevice(device);
 		}
 	}
 

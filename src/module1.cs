@@ -526,7 +526,7 @@ internal partial class Module1
 		// Initialization is needed when either one of the two startup paths is flagged and its
 		// done-flag is clear, and for the second path only while native startup is still
 		// uninitialized.
-		return ((it() && !cf) || (iu() && !ch && __native_startup_state == __enative_startup_state.__uninitialized)) != false;
+		return ((HasPerProcessInitializers() && !perProcessInitialized) || (HasNativeInitializers() && !nativeInitialized && __native_startup_state == __enative_startup_state.__uninitialized)) != false;
 	}
 
 	internal static void ResetDomainUnloadEnabled()
@@ -567,7 +567,7 @@ internal partial class Module1
 	internal static unsafe void InitializeDefaultDomain(b.LanguageSupport* t)
 	{
 		SetHandleTarget((d*)t, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-		iw();
+		InitializeNativeAndPerProcess();
 	}
 
 	[DebuggerStepThrough]
@@ -587,16 +587,16 @@ internal partial class Module1
 		_exit_callback();
 		// The flags are cleared after the exit callbacks run, so a later NeedsInitialization sees
 		// this domain as uninitialized again.
-		cf = false;
-		// The C runtime exit and the state reset happen only when cl was set, and cl is then
+		perProcessInitialized = false;
+		// The C runtime exit and the state reset happen only when didNativeStartup was set, and it is then
 		// cleared so _cexit runs at most once.
-		if (cl)
+		if (didNativeStartup)
 		{
 			_cexit();
 			__native_startup_state = __enative_startup_state.__uninitialized;
-			cl = false;
+			didNativeStartup = false;
 		}
-		ch = false;
+		nativeInitialized = false;
 		return 0;
 	}
 
@@ -610,14 +610,14 @@ internal partial class Module1
 			// old value, so a second unload notification after the first does nothing.
 			if (Interlocked.Exchange(ref domainUnloadHandled, 1) == 0)
 			{
-				// The decrement comes before the app exit callbacks, but jn() runs only for the
+				// The decrement precedes the app exit callbacks; UninitializeDefaultDomain() runs only for the
 				// caller that brought the count to zero. The last user of ci does the final
 				// teardown once, after the callbacks have run.
 				bool flag = Interlocked.Decrement(ref ci) == 0;
 				_app_exit_callback();
 				if (flag)
 				{
-					jn();
+					UninitializeDefaultDomain();
 				}
 			}
 		}
@@ -630,12 +630,12 @@ internal partial class Module1
 		try
 		{
 			// This mirrors OnDomainUnload. The counter taken in Initialize is given back, and only
-			// the call that reaches zero goes on to jn().
+			// the call that reaches zero goes on to UninitializeDefaultDomain().
 			bool flag = Interlocked.Decrement(ref ci) == 0;
 			RunAppExitCallbacks();
 			if (flag)
 			{
-				jn();
+				UninitializeDefaultDomain();
 			}
 		}
 		catch (Exception e)
@@ -672,7 +672,7 @@ internal partial class Module1
 				Interlocked.Increment(ref ci);
 				flag = true;
 			}
-			jk(t);
+			RunInitializationStages(t);
 		}
 		catch (Exception ex)
 		{
@@ -833,14 +833,14 @@ internal partial class Module1
 		// actually available.
 		if (AcquireLock() == flag)
 		{
-			// 32 pointer-sized entries, which matches the capacity of 32 stored in cp.
+			// 32 pointer-sized entries, which matches the capacity of 32 stored in __exit_list_size.
 			// Both numbers must change together.
 			IntPtr intPtr = Marshal.AllocHGlobal(32 * sizeof(void*));
 			// The begin pointer is kept encoded, and the end pointer starts equal to it, so the
 			// list starts empty.
-			cq = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
-			cr = cq;
-			cp = 32u;
+			__onexitbegin_m = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
+			__onexitend_m = __onexitbegin_m;
+			__exit_list_size = 32u;
 			result = 1;
 		}
 		return result;
@@ -1140,12 +1140,12 @@ internal partial class Module1
 		int num = InterlockedDecrement((int*)ptr);
 		if (num == 0)
 		{
-			// The full object starts 8 bytes before this interface pointer. mm runs first, then
+			// The full object starts 8 bytes before this interface pointer. Its destructor runs first, then
 			// the memory is freed, only when the count reaches zero.
 			SynDevice* ptr2 = (SynDevice*)((byte*)t - 8);
 			if (ptr2 != null)
 			{
-				mm(ptr2);
+				DestroySynDevice(ptr2);
 				delete(ptr2);
 			}
 		}

@@ -33,13 +33,13 @@ public unsafe class ModuleTests
 		Module1.DestroyLanguageSupport(&languageSupport);
 		Assert.Equal(1, Module1.ci);
 		Assert.True(Module1.isInitialized);
-		Assert.True(Module1.cf && Module1.ch && Module1.cl);
+		Assert.True(Module1.perProcessInitialized && Module1.nativeInitialized && Module1.didNativeStartup);
 		Assert.Equal(Module1.__enative_startup_state.__initialized, Module1.__native_startup_state);
 		Assert.False(Module1.NeedsInitialization());
 
 		Module1.OnDomainUnload(null, null);
 		Assert.Equal(0, Module1.ci);
-		Assert.False(Module1.cf || Module1.ch || Module1.cl);
+		Assert.False(Module1.perProcessInitialized || Module1.nativeInitialized || Module1.didNativeStartup);
 		Assert.Equal(Module1.__enative_startup_state.__uninitialized, Module1.__native_startup_state);
 		Assert.False(Module1.HasLock());
 		Assert.True(Module1.NeedsInitialization());
@@ -58,7 +58,7 @@ public unsafe class ModuleTests
 			Assert.Equal("The C++ module failed to load while attempting to initialize the default appdomain.\n", e.Message);
 			Assert.IsType<InvalidCastException>(e.InnerException);
 			Assert.Equal(0, Module1.ci);
-			Assert.False(Module1.ch || Module1.HasLock());
+			Assert.False(Module1.nativeInitialized || Module1.HasLock());
 		}
 		finally
 		{
@@ -77,10 +77,10 @@ public unsafe class ModuleTests
 		Module1.ci++;
 		Module1.Cleanup(&languageSupport, null);
 		Assert.Equal(1, Module1.ci);
-		Assert.True(Module1.ch && Module1.cl);
+		Assert.True(Module1.nativeInitialized && Module1.didNativeStartup);
 		Module1.Cleanup(&languageSupport, null);
 		Assert.Equal(0, Module1.ci);
-		Assert.False(Module1.ch || Module1.cl);
+		Assert.False(Module1.nativeInitialized || Module1.didNativeStartup);
 
 		// A second unload notice does nothing.
 		Module1.Initialize(&languageSupport);
@@ -138,7 +138,7 @@ public unsafe class ModuleTests
 		{
 			Assert.Equal(0, Module1._atexit_m(&First));
 		}
-		Assert.Equal(64u, Module1.cp);
+		Assert.Equal(64u, Module1.__exit_list_size);
 		Module1._exit_callback();
 		Assert.Equal(40, calls.Count);
 		Assert.False(Module1.HasLock());
