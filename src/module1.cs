@@ -510,7 +510,7 @@ internal partial class Module1
 		// True when the native entry-point reason is still unset, when the vcclrit reason has been
 		// set, or when the entry-point reason is anything other than 0 or 1. Any of these blocks
 		// managed initialization.
-		return (((__native_dllmain_reason != uint.MaxValue) ? true : false) == false || ((__native_vcclrit_reason != uint.MaxValue) ? true : false) != false || (__native_dllmain_reason == 1 || __native_dllmain_reason == 0) == false ? true : false) != false;
+		return __native_dllmain_reason == uint.MaxValue || __native_vcclrit_reason != uint.MaxValue || (__native_dllmain_reason != 1 && __native_dllmain_reason != 0);
 	}
 
 	internal static unsafe int DefaultDomainCallback(void* cookie)
@@ -526,7 +526,7 @@ internal partial class Module1
 		// Initialization is needed when either one of the two startup paths is flagged and its
 		// done-flag is clear, and for the second path only while native startup is still
 		// uninitialized.
-		return ((HasPerProcessInitializers() && !perProcessInitialized) || (HasNativeInitializers() && !nativeInitialized && __native_startup_state == __enative_startup_state.__uninitialized)) != false;
+		return (HasPerProcessInitializers() && !perProcessInitialized) || (HasNativeInitializers() && !nativeInitialized && __native_startup_state == __enative_startup_state.__uninitialized);
 	}
 
 	internal static void ResetDomainUnloadEnabled()
@@ -838,7 +838,7 @@ internal partial class Module1
 			IntPtr intPtr = Marshal.AllocHGlobal(32 * sizeof(void*));
 			// The begin pointer is kept encoded, and the end pointer starts equal to it, so the
 			// list starts empty.
-			__onexitbegin_m = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
+			__onexitbegin_m = _encode_pointer(intPtr.ToPointer());
 			__onexitend_m = __onexitbegin_m;
 			__exit_list_size = 32u;
 			result = 1;
