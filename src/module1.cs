@@ -68,15 +68,15 @@ internal partial class Module1
 	public static extern void Sleep(uint p0);
 
 	[SuppressUnmanagedCodeSecurity]
-	public static void ThrowModuleLoadException(string p0, Exception p1)
+	public static void ThrowModuleLoadException(string message, Exception innerException)
 	{
-		throw new InvalidOperationException(p0, p1);
+		throw new InvalidOperationException(message, innerException);
 	}
 
 	[SuppressUnmanagedCodeSecurity]
-	public static void ThrowModuleLoadException(string p0)
+	public static void ThrowModuleLoadException(string message)
 	{
-		ThrowModuleLoadException(p0, null);
+		ThrowModuleLoadException(message, null);
 	}
 
 	[SuppressUnmanagedCodeSecurity]
@@ -86,17 +86,17 @@ internal partial class Module1
 	}
 
 	[SuppressUnmanagedCodeSecurity]
-	public static void ThrowCleanupException(Exception p0, Exception p1)
+	public static void ThrowCleanupException(Exception innerException, Exception cleanupException)
 	{
 		// The exception that started the cleanup travels on with the one the cleanup raised, if any.
-		throw (p1 == null) ? new AggregateException(p0) : new AggregateException(p0, p1);
+		throw (cleanupException == null) ? new AggregateException(innerException) : new AggregateException(innerException, cleanupException);
 	}
 
 	[SuppressUnmanagedCodeSecurity]
-	public static void RegisterDomainUnloadHandler(EventHandler p0)
+	public static void RegisterDomainUnloadHandler(EventHandler handler)
 	{
-		AppDomain.CurrentDomain.DomainUnload += p0;
-		AppDomain.CurrentDomain.ProcessExit += p0;
+		AppDomain.CurrentDomain.DomainUnload += handler;
+		AppDomain.CurrentDomain.ProcessExit += handler;
 	}
 
 	[DllImport("msvcrt.dll", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
